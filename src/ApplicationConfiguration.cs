@@ -1,0 +1,16 @@
+namespace FuriNoteForm;
+
+using System.Windows.Forms;
+
+internal static class ApplicationConfiguration
+{
+    /// <summary>
+    /// Must run before any form is created.
+    /// </summary>
+    public static void Initialize()
+    {
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
+        Application.SetHighDpiMode(HighDpiMode.SystemAware);
+    }
+}
