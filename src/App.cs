@@ -42,11 +42,11 @@ public class App : Form
         {
             PhoneticConverter converter = PhoneticConverter.Japanese;
             List<string> lines = new List<string>();
-            string[] words = File.ReadAllLines(Filename);
+            string[] sourceLines = File.ReadAllLines(Filename);
 
-            foreach (string w in words)
+            foreach (string line in sourceLines)
             {
-                string result = converter.ToRubyAnnotation(w, null, null, "(", ")");
+                string result = converter.ToRubyAnnotation(line, null, null, "(", ")");
                 // A null result means conversion failed. Processing stops at the first failing
                 // line and reports the converter's error.
                 if (result == null)
